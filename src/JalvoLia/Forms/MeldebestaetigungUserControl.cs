@@ -164,7 +164,6 @@ public class MeldebestaetigungUserControl : UserControl
         _txtFilter = new TextBox
         {
             Dock = DockStyle.Fill,
-            PlaceholderText = "Suchbegriff eingeben..."
         };
         _txtFilter.TextChanged += (s, e) => ApplyFilter();
 
