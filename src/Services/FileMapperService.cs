@@ -20,9 +20,9 @@ public class FileMapperService
     /// </summary>
     public async Task RecordSentFileAsync(string rechnungsNr, string protokollNr, DateTime sentAt)
     {
-        var records = await GetAllRecordsAsync();
+        var records = await GetAllRecordsAsync().ConfigureAwait(false);
         records.Add(new FileMappingRecord { RechnungsNR = rechnungsNr, ProtokollNR = protokollNr, SentAt = sentAt });
-        await SaveAsync(records);
+        await SaveAsync(records).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -33,7 +33,7 @@ public class FileMapperService
         if (!File.Exists(_mappingFilePath)) return new List<FileMappingRecord>();
 
         using var stream = File.OpenRead(_mappingFilePath);
-        return await JsonSerializer.DeserializeAsync<List<FileMappingRecord>>(stream) ?? new List<FileMappingRecord>();
+        return await JsonSerializer.DeserializeAsync<List<FileMappingRecord>>(stream).ConfigureAwait(false) ?? new List<FileMappingRecord>();
     }
 
     /// <summary>
@@ -42,7 +42,7 @@ public class FileMapperService
     /// <param name="hrMappings">Rechnungs-Nr. to HR file name.</param>
     public async Task SaveHrMappingsAsync(Dictionary<string, string> hrMappings)
     {
-        var records = await GetAllRecordsAsync();
+        var records = await GetAllRecordsAsync().ConfigureAwait(false);
         foreach (var record in records)
         {
             if (hrMappings.TryGetValue(record.RechnungsNR, out var hrFileName))
@@ -50,12 +50,12 @@ public class FileMapperService
                 record.HRFileName = hrFileName;
             }
         }
-        await SaveAsync(records);
+        await SaveAsync(records).ConfigureAwait(false);
     }
 
     private async Task SaveAsync(List<FileMappingRecord> records)
     {
         using var stream = File.Create(_mappingFilePath);
-        await JsonSerializer.SerializeAsync(stream, records, new JsonSerializerOptions { WriteIndented = true });
+        await JsonSerializer.SerializeAsync(stream, records, new JsonSerializerOptions { WriteIndented = true }).ConfigureAwait(false);
     }
 }
