@@ -120,20 +120,33 @@ public static class Ui
         }
     }
 
-    /// <summary>Answers every modal dialog (message boxes, print dialog) with OK and records its caption.</summary>
-    public static List<string> AnswerDialogs()
+    private static System.Windows.Forms.Timer? _dialogTimer;
+
+    /// <summary>
+    /// From now on answers every modal dialog and records its caption: a file dialog by choosing the given
+    /// files, any other (message boxes, print dialog) with OK.
+    /// </summary>
+    public static List<string> AnswerDialogs(params string[] fileNames)
     {
         var captions = new List<string>();
-        var timer = new System.Windows.Forms.Timer { Interval = 100 };
-        timer.Tick += (s, e) =>
+        _dialogTimer?.Dispose();
+        _dialogTimer = new System.Windows.Forms.Timer { Interval = 100 };
+        _dialogTimer.Tick += (s, e) =>
         {
             foreach (var dialog in Application.OpenForms.Cast<Form>().Where(f => f.Modal && f.Visible).ToList())
             {
                 captions.Add(dialog.Text);
-                dialog.DialogResult = DialogResult.OK;
+                var open = All(dialog).OfType<Button>().FirstOrDefault(b => b.Text == "Open");
+                if (open == null)
+                {
+                    dialog.DialogResult = DialogResult.OK;
+                    continue;
+                }
+                Find<ComboBox>(dialog, c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = string.Join(" ", fileNames.Select(n => $"\"{n}\""));
+                open.PerformClick();
             }
         };
-        timer.Start();
+        _dialogTimer.Start();
         return captions;
     }
 }
