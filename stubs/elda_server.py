@@ -1,14 +1,16 @@
 #!/usr/bin/python3
 """Stand-in for the ELDA FTPS server of the Austrian social insurance (not the real service).
 
-Explicit FTPS (AUTH TLS, PROT P, passive mode) on 127.0.0.1 with a self-signed certificate
-made at start. One account: the ELDA serial number as user name and the SHA-512 hex of the
-password as password, as the program sends it. After each upload the stand-in writes a
+Explicit FTPS (AUTH TLS, PROT P, passive mode) on 127.0.0.1 with a self-signed certificate for
+localhost, kept in CERT_FILE and CERT_FILE.key (made when missing; trust it with
+`cert-sync --user CERT_FILE`) or, without CERT_FILE, made anew at start and trusted by no one.
+One account: the ELDA serial number as user name and the SHA-512 hex of the password as
+password, as the program sends it. After each upload the stand-in writes a
 Meldebestaetigung mb_<protocol number>.txt (Windows-1252) and elda.ret, the list of up to
 200 answer files (mb_* and HR*) waiting in the home folder. An answer file is removed once
 it has been downloaded.
 
-    /usr/bin/python3 stubs/elda_server.py PORT HOME SERIAL_NUMBER PASSWORD
+    /usr/bin/python3 stubs/elda_server.py PORT HOME SERIAL_NUMBER PASSWORD [CERT_FILE]
 """
 import hashlib
 import itertools
@@ -27,20 +29,27 @@ MAX_RET_LINES = 200
 protocol_numbers = itertools.count(int(time.time()))
 
 
-def make_certificate():
+def make_certificate(path=None):
+    """Certificate file (its key beside it in PATH.key), made when missing."""
+    if path and os.path.exists(path):
+        return path
     key = crypto.PKey()
     key.generate_key(crypto.TYPE_RSA, 2048)
     cert = crypto.X509()
+    cert.set_version(2)
     cert.get_subject().CN = "localhost"
+    cert.get_subject().O = "ELDA stand-in %d" % time.time_ns()  # one subject a certificate, for the trust store
+    cert.add_extensions([crypto.X509Extension(b"subjectAltName", False, b"DNS:localhost")])
     cert.set_serial_number(1)
     cert.gmtime_adj_notBefore(0)
     cert.gmtime_adj_notAfter(365 * 24 * 3600)
     cert.set_issuer(cert.get_subject())
     cert.set_pubkey(key)
     cert.sign(key, "sha256")
-    fd, path = tempfile.mkstemp(suffix=".pem")
-    with os.fdopen(fd, "wb") as pem:
+    path = path or tempfile.mkstemp(suffix=".pem")[1]
+    with open(path + ".key", "wb") as pem:
         pem.write(crypto.dump_privatekey(crypto.FILETYPE_PEM, key))
+    with open(path, "wb") as pem:
         pem.write(crypto.dump_certificate(crypto.FILETYPE_PEM, cert))
     return path
 
@@ -86,11 +95,13 @@ class EldaHandler(TLS_FTPHandler):
 
 def main():
     port, home, serial_number, password = int(sys.argv[1]), sys.argv[2], sys.argv[3], sys.argv[4]
+    cert_file = sys.argv[5] if len(sys.argv) > 5 else None
     os.makedirs(home, exist_ok=True)
     authorizer = DummyAuthorizer()
     authorizer.add_user(serial_number, hashlib.sha512(password.encode("utf-8")).hexdigest(), home, perm="elradfmw")
     EldaHandler.authorizer = authorizer
-    EldaHandler.certfile = make_certificate()
+    EldaHandler.certfile = make_certificate(cert_file)
+    EldaHandler.keyfile = EldaHandler.certfile + ".key"
     server = FTPServer(("127.0.0.1", port), EldaHandler)
     server.serve_forever()
 

@@ -62,11 +62,11 @@ public class SendTests : ProgramFilesTest
     [Fact]
     public void Hochladen_SendsTheFilesRecordsTheMappingAndMovesThemToTheSentFolder() => Ui.Run(() =>
     {
-        using var server = new StubServer("elda_server.py", $"\"{Dir("home")}\" 4711 geheim");
+        using var server = StubServer.Elda(Dir("home"));
         string send = Dir("senden"), receive = Dir("empfangen"), sent = Path.Combine(TempDir, "gesendet");
         WriteBillingFile(send, "HV_R001_a.txt", "ÖGK");
         WriteBillingFile(send, "HV_R002_b.txt", "BVAEB");
-        SetSetting("EldaHost", "127.0.0.1");
+        SetSetting("EldaHost", "localhost");
         SetSetting("EldaPort", server.Port);
         SetSetting("EldaSerialNumber", 4711);
         SetSetting("SendFolderPath", send);
@@ -99,14 +99,14 @@ public class SendTests : ProgramFilesTest
     public void ProcessFiles_SkipsFailedUploadsAndRepeatsWhileEldaRetHas200Lines()
     {
         string home = Dir("home"), send = Dir("senden"), receive = Dir("empfangen");
-        using var server = new StubServer("elda_server.py", $"\"{home}\" 4711 geheim");
+        using var server = StubServer.Elda(home);
         for (int i = 1; i <= 250; i++) File.WriteAllText(Path.Combine(home, $"HR{i:0000}.txt"), "HR");
         Directory.CreateDirectory(Path.Combine(home, "HV_R009_x.txt")); // the server cannot store this upload
         string failing = WriteBillingFile(send, "HV_R009_x.txt", "ÖGK");
         string missing = Path.Combine(send, "HV_R008_x.txt");
         string file = WriteBillingFile(send, "HV_R001_a.txt", "ÖGK");
 
-        var results = new EldaService().ProcessFiles("127.0.0.1", server.Port, "4711", SecurityUtils.Sha512("geheim"), new[] { failing, missing, file }, receive);
+        var results = new EldaService().ProcessFiles("localhost", server.Port, "4711", SecurityUtils.Sha512("geheim"), new[] { failing, missing, file }, receive);
 
         Assert.Empty(results[failing]);
         Assert.False(results.ContainsKey(missing));

@@ -49,10 +49,10 @@ public class SettingsTests : ProgramFilesTest
     });
 
     [Fact]
-    public void Verbindungstest_ReportsSuccessOnlyWithTheRightPassword() => Ui.Run(() =>
+    public void Verbindungstest_ReportsSuccessOnlyWithTheRightPasswordAndATrustedCertificate() => Ui.Run(() =>
     {
-        using var server = new StubServer("elda_server.py", $"\"{Dir("home")}\" 4711 geheim");
-        SetSetting("EldaHost", "127.0.0.1");
+        using var server = StubServer.Elda(Dir("home"));
+        SetSetting("EldaHost", "localhost");
         SetSetting("EldaPort", server.Port);
         using var form = Ui.Show(new SettingsUserControl());
         var captions = Ui.AnswerDialogs();
@@ -70,5 +70,12 @@ public class SettingsTests : ProgramFilesTest
             Ui.PumpUntil(() => captions.Count > before);
             Assert.Equal(expected, captions.Last());
         }
+
+        using var untrusted = StubServer.Elda(Dir("home2"), trusted: false);
+        SetSetting("EldaPort", untrusted.Port);
+        Password(form).Text = "geheim";
+        Ui.Button(form, "Verbindungstest").PerformClick();
+        Ui.PumpUntil(() => captions.Count == 4);
+        Assert.Equal("Fehler", captions.Last()); // a server certificate that no one trusts
     });
 }

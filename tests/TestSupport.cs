@@ -169,6 +169,15 @@ public sealed class StubServer : IDisposable
         }
     }
 
+    /// <summary>The ELDA stand-in (4711, geheim) with a certificate for localhost that Mono here trusts, or, not trusted, one that no one trusts.</summary>
+    public static StubServer Elda(string home, bool trusted = true)
+    {
+        string certificate = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "elda_stub.pem");
+        var server = new StubServer("elda_server.py", $"\"{home}\" 4711 geheim" + (trusted ? $" \"{certificate}\"" : ""));
+        if (trusted) Process.Start(new ProcessStartInfo("cert-sync", $"--quiet --user \"{certificate}\"") { UseShellExecute = false })!.WaitForExit();
+        return server;
+    }
+
     public static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);

@@ -176,7 +176,7 @@ public class EldaService
             var credentials = new NetworkCredential(username, sha512Hash);
             var client = new FtpClient(host, credentials, port);
 
-            client.Config.ValidateAnyCertificate = true; // Required for the testserver
+            client.Config.ValidateAnyCertificate = host.Trim().Equals("ftps-test.elda.at", StringComparison.OrdinalIgnoreCase); // Required for the testserver only
             client.Config.EncryptionMode = FtpEncryptionMode.Explicit;
             client.Config.DataConnectionEncryption = true;
             client.Config.DataConnectionType = FtpDataConnectionType.PASVEX; // Passive mode using the control connection's host
