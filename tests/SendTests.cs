@@ -60,12 +60,14 @@ public class SendTests : ProgramFilesTest
     });
 
     [Fact]
-    public void Hochladen_SendsTheFilesRecordsTheMappingAndMovesThemToTheSentFolder() => Ui.Run(() =>
+    public void Hochladen_SendsTheFilesRecordsTheMappingAndMovesTheSentOnesToTheSentFolder() => Ui.Run(() =>
     {
         using var server = StubServer.Elda(Dir("home"));
         string send = Dir("senden"), receive = Dir("empfangen"), sent = Path.Combine(TempDir, "gesendet");
         WriteBillingFile(send, "HV_R001_a.txt", "ÖGK");
         WriteBillingFile(send, "HV_R002_b.txt", "BVAEB");
+        WriteBillingFile(send, "HV_R009_x.txt", "ÖGK");
+        Directory.CreateDirectory(Path.Combine(TempDir, "home", "HV_R009_x.txt")); // the server cannot store this upload
         SetSetting("EldaHost", "localhost");
         SetSetting("EldaPort", server.Port);
         SetSetting("EldaSerialNumber", 4711);
@@ -75,14 +77,14 @@ public class SendTests : ProgramFilesTest
         CredentialUtils.SavePasswordHash("geheim");
         using var form = Ui.Show(new MainUserControl());
 
-        var dialogs = Ui.AnswerDialogs("HV_R001_a.txt", "HV_R002_b.txt");
+        var dialogs = Ui.AnswerDialogs("HV_R001_a.txt", "HV_R002_b.txt", "HV_R009_x.txt");
         Ui.Button(form, "Dateien auswählen").PerformClick();
         Ui.Button(form, "Hochladen").PerformClick();
         Ui.PumpUntil(() => dialogs.Count == 2 && Ui.Button(form, "Hochladen").Enabled);
 
         Assert.Equal("2 Datei(en) heruntergeladen", Ui.Find<Label>(form, l => l.ForeColor == System.Drawing.Color.Green && l.Visible).Text);
         Assert.Empty(ChosenFiles(form));
-        Assert.Empty(Directory.GetFiles(send));
+        Assert.Equal(new[] { Path.Combine(send, "HV_R009_x.txt") }, Directory.GetFiles(send)); // not sent, so not moved
         Assert.Equal(new[] { "HV_R001_a.txt", "HV_R002_b.txt" }, Directory.GetFiles(sent).Select(Path.GetFileName).OrderBy(n => n));
         Assert.Equal(new[] { "mb_" }, Directory.GetFiles(receive).Select(f => Path.GetFileName(f).Substring(0, 3)).Distinct());
         var records = new FileMapperService(Path.Combine(BaseDir, "file_mappings.json")).GetAllRecordsAsync().GetAwaiter().GetResult();

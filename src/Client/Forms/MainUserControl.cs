@@ -258,7 +258,7 @@ namespace BRIROZA.Forms
                         Directory.CreateDirectory(sentFolder);
                         foreach (var sourceFile in filesToProcess)
                         {
-                            if (File.Exists(sourceFile))
+                            if (File.Exists(sourceFile) && downloadedFilesMap.TryGetValue(sourceFile, out var downloaded) && downloaded.Count > 0)
                             {
                                 try
                                 {
