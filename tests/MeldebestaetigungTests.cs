@@ -1,5 +1,6 @@
 using System.Reflection;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using BRIROZA.Forms;
 using BRIROZA.Services;
@@ -95,18 +96,22 @@ public class MeldebestaetigungTests : ProgramFilesTest
     });
 
     [Fact]
-    public void Drucken_PrintsTheSelectedFileAfterThePrintDialog() => Ui.Run(() =>
+    public void Drucken_PrintsTheSelectedFileAfterThePrintDialogOnAsManyPagesAsItNeeds() => Ui.Run(() =>
     {
         var pdfFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
         int printed = Directory.Exists(pdfFolder) ? Directory.GetFiles(pdfFolder).Length : 0;
         using var form = ShowReceiveFolder();
         var dialogs = Ui.AnswerDialogs();
         SelectFirst(form);
+        File.WriteAllLines((string)Ui.Find<ListView>(form).SelectedItems[0].Tag, Enumerable.Range(1, 150).Select(i => $"Zeile {i}"), Cp1252);
 
         Ui.Button(form, "Drucken").PerformClick();
 
         Assert.Equal(new[] { "Print" }, dialogs);
         Ui.PumpUntil(() => Directory.Exists(pdfFolder) && Directory.GetFiles(pdfFolder).Length > printed);
+        string pdf = Directory.GetFiles(pdfFolder).OrderBy(File.GetLastWriteTime).Last();
+        Ui.PumpUntil(() => File.ReadAllText(pdf).TrimEnd().EndsWith("%%EOF"));
+        Assert.Equal(3, Regex.Matches(File.ReadAllText(pdf), @"/Type\s*/Page\b").Count); // 150 lines take three pages
     });
 
     private static void Process(string file, string arguments) => System.Diagnostics.Process.Start(file, arguments)!.WaitForExit();

@@ -530,9 +530,16 @@ public class MeldebestaetigungUserControl : UserControl
             if (printDialog.ShowDialog() == DialogResult.OK)
             {
                 using var printFont = new Font("Courier New", 10);
+                using var pageFormat = new StringFormat(StringFormatFlags.LineLimit);
+                int printedChars = 0;
                 pd.PrintPage += (sender, args) =>
                 {
-                    args.Graphics!.DrawString(textToPrint, printFont, Brushes.Black, args.MarginBounds);
+                    // Print what fits on this page and go on with the rest on the next one
+                    string rest = textToPrint.Substring(printedChars);
+                    args.Graphics!.MeasureString(rest, printFont, args.MarginBounds.Size, pageFormat, out int charsOnPage, out _);
+                    args.Graphics!.DrawString(rest, printFont, Brushes.Black, args.MarginBounds, pageFormat);
+                    printedChars += charsOnPage;
+                    args.HasMorePages = printedChars < textToPrint.Length;
                 };
                 pd.Print();
             }
