@@ -313,7 +313,7 @@ public class EldaService
             {
                 logger?.Report("Downloading target file: " + file + "...");
 
-                string localPath = Path.Combine(outputDir, file);
+                string localPath = Path.Combine(outputDir, Path.GetFileName(file));
                 var status = ftpClient.DownloadFile(localPath, file, FtpLocalExists.Overwrite, FtpVerify.None);
 
                 if (status == FtpStatus.Success)
