@@ -61,7 +61,7 @@ namespace BRIROZA
             StartPosition = FormStartPosition.CenterScreen;
         }
 
-        private void Form1_Load(object sender, EventArgs e)
+        private void MainForm_Load(object sender, EventArgs e)
         {
             UpdateTestWarningLabel();
             BuildMenuStrip();
@@ -111,7 +111,7 @@ namespace BRIROZA
             panelNav.Controls.Clear();
 
             // Buttons mit fester Breite nebeneinander anordnen
-            int totalWidth = 160;
+            int buttonWidth = 160;
 
             for (int i = 0; i < _navItems.Length; i++)
             {
@@ -120,8 +120,8 @@ namespace BRIROZA
                 var btn = new Button
                 {
                     Text = item.Title,
-                    Size = new Size(totalWidth, 32),
-                    Location = new Point(i * totalWidth, 0),
+                    Size = new Size(buttonWidth, 32),
+                    Location = new Point(i * buttonWidth, 0),
                     FlatStyle = FlatStyle.Flat,
                     Cursor = Cursors.Hand,
                     Tag = item
@@ -348,7 +348,7 @@ namespace BRIROZA
             Name = "MainForm";
             StartPosition = FormStartPosition.Manual;
             Text = "LORDEREL ELDA FTPS";
-            Load += Form1_Load;
+            Load += MainForm_Load;
             menuStrip.ResumeLayout(false);
             menuStrip.PerformLayout();
             panelNav.ResumeLayout(false);
