@@ -240,14 +240,14 @@ public class MeldebestaetigungUserControl : UserControl
 
                 if (mappings.TryGetValue(protocolNamePart, out var mapping))
                 {
-                    meta.RechnungsNr = mapping.Item1;
-                    if (hrMappings.TryGetValue(mapping.Item1, out var hrName))
+                    meta.RechnungsNr = mapping.RechnungsNR;
+                    if (hrMappings.TryGetValue(mapping.RechnungsNR, out var hrName))
                     {
                         meta.HrFileName = hrName;
                     }
-                    else if (!string.IsNullOrEmpty(mapping.Item2))
+                    else if (!string.IsNullOrEmpty(mapping.HRFileName))
                     {
-                        meta.HrFileName = mapping.Item2;
+                        meta.HrFileName = mapping.HRFileName;
                     }
                 }
 
