@@ -518,9 +518,8 @@ public class MeldebestaetigungUserControl : UserControl
 
         try
         {
-            string textToPrint;
             var cp1252 = Encoding.GetEncoding("Windows-1252");
-            textToPrint = File.ReadAllText(filePath, cp1252);
+            string textToPrint = File.ReadAllText(filePath, cp1252);
 
             using var printDialog = new PrintDialog();
             using var pd = new System.Drawing.Printing.PrintDocument();

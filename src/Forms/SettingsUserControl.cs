@@ -203,8 +203,7 @@ namespace BRIROZA.Forms
                     return numUpDown;
 
                 case SettingType.Boolean:
-                    var checkBox = new CheckBox { Dock = DockStyle.Left, AutoSize = true };
-                    return checkBox;
+                    return new CheckBox { Dock = DockStyle.Left, AutoSize = true };
 
                 case SettingType.Text:
                 default:
