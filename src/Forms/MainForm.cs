@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using BRIROZA.Forms;
+using EldaFtpClient.App.Services;
 
 namespace BRIROZA
 {
@@ -76,7 +77,7 @@ namespace BRIROZA
 
         private void UpdateTestWarningLabel()
         {
-            if (AppSettings.EldaHost?.Trim().Equals("ftps-test.elda.at", StringComparison.OrdinalIgnoreCase) == true)
+            if (EldaService.IsTestServer(AppSettings.EldaHost))
             {
                 testWarningLabel.Text = "WARNUNG: Testserver aktiv (ftps-test.elda.at)";
                 testWarningLabel.Visible = true;

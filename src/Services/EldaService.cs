@@ -156,6 +156,14 @@ public class EldaService
     }
 
     /// <summary>
+    /// Whether the host is the ELDA testserver ftps-test.elda.at.
+    /// </summary>
+    public static bool IsTestServer(string? host)
+    {
+        return host?.Trim().Equals("ftps-test.elda.at", StringComparison.OrdinalIgnoreCase) == true;
+    }
+
+    /// <summary>
     /// Configures and connects an FTPS client optimized for the ELDA testserver.
     /// </summary>
     /// <param name="host">Target server hostname.</param>
@@ -176,7 +184,7 @@ public class EldaService
             var credentials = new NetworkCredential(username, sha512Hash);
             var client = new FtpClient(host, credentials, port);
 
-            client.Config.ValidateAnyCertificate = host.Trim().Equals("ftps-test.elda.at", StringComparison.OrdinalIgnoreCase); // Required for the testserver only
+            client.Config.ValidateAnyCertificate = IsTestServer(host); // Required for the testserver only
             client.Config.EncryptionMode = FtpEncryptionMode.Explicit;
             client.Config.DataConnectionEncryption = true;
             client.Config.DataConnectionType = FtpDataConnectionType.PASVEX; // Passive mode using the control connection's host
